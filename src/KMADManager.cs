@@ -82,6 +82,8 @@ namespace com.syderex.BraveJump
 			
 			Debug.Log("============================== KMAdManger Awake =============================");
 			
+			InvokeRepeating("GetRemoteAdRate", 0, requestRate);
+			
 			if (KMGlobalVar.isMobile)
 			{
 				Prime31.Chartboost.init(KMGlobalVar.CHARTBOOST_APP_ID_Android, KMGlobalVar.CHARTBOOST_APP_SIGN_Android,
@@ -215,7 +217,7 @@ namespace com.syderex.BraveJump
 				else
 				{
 					Debug.Log ("xxxxxx ChartBoostBinding. Not HasPreloadedInterstitial");
-					ShowADBanner();
+					ShowADBanner_Bak();
 				}
 				break;
 			case KMADType.AdMobFullScreen:
@@ -229,14 +231,14 @@ namespace com.syderex.BraveJump
 				}
 				else
 				{
-					ShowADBanner();
+					ShowADBanner_Bak();
 					
 					Debug.Log("xxxxx Fail to Load Admob.showInterstitialAd");
 				}
 				break;
 			case KMADType.AdMobBanner:
 				curADBannerType = KMADBannerType.AdMobBanner;
-				ShowADBanner();
+				ShowADBanner_Bak();
 				
 				Debug.Log("Show AD Banner directly.");
 				break;
@@ -351,6 +353,7 @@ namespace com.syderex.BraveJump
 		
 		public void ShowReviewPage()
 		{
+			Application.OpenURL(KMGlobalVar.reviewPageUrl);
 		}
 		
 		/// <summary>

@@ -22,5 +22,6 @@ namespace com.syderex.BraveJump
 		public static string ADMOB_BANNER_ID_Android = "YOUR_ADMOB_BANNER_UNIT_ID_ANDROID";
 
 		public static string more108kmGamesUrl = "https://example.com/your-more-games-page";
+		public static string reviewPageUrl = "https://example.com/your-store-review-page";
 	}
 }
