@@ -69,15 +69,17 @@ namespace com.syderex.BraveJump
 		public string[] iAD_LANGUAGES =  { "English", "French", "German", "Italian", "Spanish", "Japanese" };
 		
 		/// <summary>
-		/// Evaluated once when the object is created. A width or height of 1024 pixels or more
-		/// counts as a pad.
+		/// Evaluated once in Start, as the engine refuses Screen in a field initializer. A width or
+		/// height of 1024 pixels or more counts as a pad.
 		/// </summary>
-		public bool isPad = Screen.width >= 1024 || Screen.height >= 1024;
+		public bool isPad;
 		
 		protected bool isGetParam = false;
 
 		public void Start ()
 		{
+			isPad = Screen.width >= 1024 || Screen.height >= 1024;
+			
 			if (!KMGlobalVar.isFreeVersion) return;
 			
 			Debug.Log("============================== KMAdManger Awake =============================");

@@ -85,7 +85,9 @@ namespace UnityEngine
 	{
 		public T AddComponent<T>() where T : MonoBehaviour, new()
 		{
+			Screen.constructing = true;
 			T component = new T();
+			Screen.constructing = false;
 			Object.live.Add(component);
 			component.Call("Awake");
 			component.Call("OnEnable");
@@ -125,11 +127,20 @@ namespace UnityEngine
 		internal static float time;
 	}
 
-	// A fixed phone screen.
+	// A fixed phone screen. Like the engine, it refuses to be read while a MonoBehaviour is constructed.
 	public static class Screen
 	{
-		public static int width = 960;
-		public static int height = 640;
+		internal static bool constructing;
+
+		public static int width { get { return Size(960); } }
+		public static int height { get { return Size(640); } }
+
+		static int Size(int pixels)
+		{
+			if (constructing)
+				throw new InvalidOperationException("Screen can't be read in a MonoBehaviour constructor or field initializer: read it in Awake or Start");
+			return pixels;
+		}
 	}
 
 	public static class Random
