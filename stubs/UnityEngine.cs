@@ -85,9 +85,9 @@ namespace UnityEngine
 	{
 		public T AddComponent<T>() where T : MonoBehaviour, new()
 		{
+			T component;
 			Screen.constructing = true;
-			T component = new T();
-			Screen.constructing = false;
+			try { component = new T(); } finally { Screen.constructing = false; }
 			Object.live.Add(component);
 			component.Call("Awake");
 			component.Call("OnEnable");
