@@ -115,12 +115,8 @@ namespace com.syderex.BraveJump
 				requestCount -= 1;
 			}
 			
-			string fullRate = "100";
-			string bannerRate = "100";
-			
-			// int.Parse throws FormatException on non-numeric text.
-			adFullScreenRate = int.Parse(fullRate);
-			adBannerRate = int.Parse(bannerRate);
+			adFullScreenRate = 100;
+			adBannerRate = 100;
 		}
 
 		public void RemoveAD()
